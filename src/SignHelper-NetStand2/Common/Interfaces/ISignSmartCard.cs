@@ -1,0 +1,9 @@
+namespace SignHelper.Common.Interfaces
+{
+    public interface ISignSmartCard
+    {
+        SignCertificate ReadCertificate();
+        SignCertificate ReadCertificate(string pin);
+        SmartCardData ReadData();
+    }
+}

@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+using System.Collections.Generic;
+using SignHelper.Siss;
+
+namespace SignHelper.NET4 {
+    public class SignSissWay : SignSissWayBase {
+        public override void Sign( IEnumerable<SignObjectSiss> objs ) {
+            Task.Factory.StartNew( () => DoSign( objs ) );
+        }
+    }
+}

@@ -4,6 +4,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using SignHelper.Common;
 using SignHelper.Common.Interfaces;
+using SignHelper.LanneZa;
 
 namespace SignHelper.Graphometric
 {
@@ -16,8 +17,8 @@ namespace SignHelper.Graphometric
 
         public SignGraphometricBase(bool FromTabletPC, int DeviceModel)
         {
-            _fcxcore = (fcx.fcxCore)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("476AF428-B97A-4CB6-A538-008F1AA1CCF8")));
-            _fcxsetting = (fcx.fcxSetting)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("2273D2D1-F3DA-4902-BFB5-D445BAC7ED7E")));
+            _fcxcore = new fcx.fcxCore();
+            _fcxsetting = new fcx.fcxSetting();
             _fcxsetting.SignatureSaveSignedFileInSameFolder = true;           
             _fcxsetting.AdvancedSignatureFromTabletPC = false;
             _fcxsetting.SignatureOverwriteFile = true;
@@ -51,11 +52,11 @@ namespace SignHelper.Graphometric
 
         ~SignGraphometricBase()
         {
-            if (_fcxcore != null)
+            if (_fcxcore != null && Marshal.IsComObject(_fcxcore))
             {
                 Marshal.FinalReleaseComObject(_fcxcore);
             }
-            if (_fcxsetting != null)
+            if (_fcxsetting != null && Marshal.IsComObject(_fcxsetting))
             {
                 Marshal.FinalReleaseComObject(_fcxsetting);
             }
@@ -174,6 +175,16 @@ namespace SignHelper.Graphometric
                 }
             }
             NotifyCompleted();
+        }
+
+        public override VerifyResult Verify(string filePath)
+        {
+            return new SignLanneZa().Verify(filePath);
+        }
+
+        public override VerifyResult Verify(Stream fileStream)
+        {
+            return new SignLanneZa().Verify(fileStream);
         }
     }
 

@@ -6,6 +6,7 @@ using System.Linq;
 using log4net;
 using SignHelper.Common;
 using SignHelper.Common.Interfaces;
+using SignHelper.LanneZa;
 using System.Xml;
 using System.Xml.Serialization;
 #endregion
@@ -102,6 +103,16 @@ namespace SignHelper.Siss
                 objToSign.Data = BufToStream(signedDoc);
             }
             NotifySigned(objToSign);
+        }
+
+        public override VerifyResult Verify(string filePath)
+        {
+            return new SignLanneZa().Verify(filePath);
+        }
+
+        public override VerifyResult Verify(Stream fileStream)
+        {
+            return new SignLanneZa().Verify(fileStream);
         }
 
     }

@@ -286,7 +286,7 @@ namespace CCypher
         {
             var cms = new SignedCms();
             cms.Decode(buffer);
-            hP7k = NewHandle(new P7k { Type = enumP7kType.P7kSigned, Cms = cms });
+            hP7k = NewHandle(new P7k { Cms = cms });
         }
 
         public void P7kGetSignatureCount(int hP7k, out int count)

@@ -137,7 +137,7 @@ namespace SignHelper.SissStub
                 {
                     TipoDocumento = documento.Element("tipoDocumento")?.Value,
                     TipoFirma = documento.Element("tipoFirma")?.Value,
-                    Contenuto = Convert.FromBase64String(contenuto)
+                    Contenuto = Content(documento.Element("contenuto"))
                 };
                 answer = new XElement("datiRisposta", new XElement("identificativoDocumento", id));
             }

@@ -27,6 +27,7 @@ namespace SignHelper.Tests
             string input = TestFiles.Pdf(_folder);
             byte[] original = File.ReadAllBytes(input);
             var obj = new SignObjectGraphometric { ID = "1", FilenameInput = input, FilenameOutput = Path.Combine(_folder, "signed.pdf") };
+            File.WriteAllText(obj.FilenameOutput, "signed by an earlier run"); // SignatureOverwriteFile: overwritten
 
             var result = Assert.Single(TestFiles.Sign(signer, () => signer.Sign(obj)));
 

@@ -70,6 +70,22 @@ namespace SignHelper.Tests
             Assert.NotEmpty(signature.ErrorMessage);
         }
 
+        [Fact]
+        public void VerifyWithoutTheCardDatabaseFails()
+        {
+            var p7m = SignCades("Referto");
+            Environment.SetEnvironmentVariable("CCYPHER_DB", Path.Combine(_folder, "no-card"));
+            try
+            {
+                Assert.False(new SignLanneZa().Verify(p7m).Ok);
+                Assert.False(new SignLanneZa().Verify(Path.Combine(_folder, "referto.p7m")).Ok);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("CCYPHER_DB", null);
+            }
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
@@ -95,6 +111,7 @@ namespace SignHelper.Tests
             byte[] pdf = fromFileWithAppareance ? File.ReadAllBytes(obj.FilenameOutput) : ((MemoryStream)obj.Data).ToArray();
             string text = TestFiles.AssertSignedPdf(pdf);
             Assert.Equal(fromFileWithAppareance, text.Contains("/Reason(Referto validato)"));
+            Assert.Equal(!fromFileWithAppareance, text.Contains("/Rect[0 0 0 0]"));
         }
 
         [Fact]

@@ -4,6 +4,8 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography.Pkcs;
+using System.Text;
+using System.Threading.Tasks;
 using SignHelper.Common;
 using SignHelper.NET4;
 using SignHelper.Siss;
@@ -166,6 +168,38 @@ namespace SignHelper.Tests
 
             Assert.Equal(SignError.GenericError, result.Error);
             Assert.Contains(serverMessage, result.ErrorMessage);
+        }
+
+        [Fact]
+        public void AnEmptyAnswerFaultsThatDocumentOnly()
+        {
+            // A server that takes each document, then answers its ottieniDocumentoFirmato with a nil envelope
+            string url = "http://127.0.0.1:" + SissServerFixture.FreePort() + "/";
+            using var listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            Task.Run(() =>
+            {
+                while (listener.IsListening)
+                {
+                    var context = listener.GetContext();
+                    bool ottieni = new StreamReader(context.Request.InputStream).ReadToEnd().Contains("ottieniDocumentoFirmato");
+                    byte[] answer = Encoding.UTF8.GetBytes("<Envelope xmlns=\"http://schemas.xmlsoap.org/soap/envelope/\" xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"" +
+                        (ottieni ? " xsi:nil=\"true\"/>" : "><Body/></Envelope>"));
+                    context.Response.OutputStream.Write(answer, 0, answer.Length);
+                    context.Response.Close();
+                }
+            });
+            var objs = new[]
+            {
+                new SignObjectSiss { ID = "1", FilenameInput = TestFiles.Text(_folder, "a.txt") },
+                new SignObjectSiss { ID = "2", FilenameInput = TestFiles.Text(_folder, "b.txt") }
+            };
+            var client = Client("SignSiss", url);
+
+            var results = TestFiles.Sign(client, () => client.Sign(objs));
+
+            Assert.Equal(new[] { "No response received for file 1", "No response received for file 2" }, results.Select(r => r.ErrorMessage));
         }
 
         [Theory]

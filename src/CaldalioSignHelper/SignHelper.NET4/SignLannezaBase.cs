@@ -385,7 +385,7 @@ namespace SignHelper.LanneZa
 
                                 if (signObject.Appareance != null)
                                 {
-                                    optionsStr += String.Format("\r\nPdfSignVisible=\"N\"\r\nPdfSignX=\"{0}\"\r\nPdfSignY=\"{1}\"\r\nPdfSignW=\"{2}\"\r\nPdfSignH=\"{3}\"\r\nPdfSignReason=\"{4}\"\r\nPdfSignCN=\"{5}\"\r\nPdfSignEmail=\"{6}\"\r\nPdfSignCF=\"{7}\"\r\nPdfSignRole=\"{8}\"\r\nPdfSignValid=\"{9}\"\r\nPdfSignIssue=\"{10}\"\r\nPdfSignTime=\"{11}\"\r\nPdfSignPage=\"{12}\"",
+                                    optionsStr += String.Format("\r\nPdfSignVisible=\"Y\"\r\nPdfSignX=\"{0}\"\r\nPdfSignY=\"{1}\"\r\nPdfSignW=\"{2}\"\r\nPdfSignH=\"{3}\"\r\nPdfSignReason=\"{4}\"\r\nPdfSignCN=\"{5}\"\r\nPdfSignEmail=\"{6}\"\r\nPdfSignCF=\"{7}\"\r\nPdfSignRole=\"{8}\"\r\nPdfSignValid=\"{9}\"\r\nPdfSignIssue=\"{10}\"\r\nPdfSignTime=\"{11}\"\r\nPdfSignPage=\"{12}\"",
                                             signObject.Appareance.Left, signObject.Appareance.Top, signObject.Appareance.Width, signObject.Appareance.Height,
                                             signObject.Appareance.Reason, signObject.Appareance.FlagCN.ToYN(), signObject.Appareance.FlagEMail.ToYN(),
                                             signObject.Appareance.FlagCF.ToYN(), signObject.Appareance.FlagRole.ToYN(), signObject.Appareance.FlagValid.ToYN(),
@@ -462,6 +462,8 @@ namespace SignHelper.LanneZa
             try
             {
                 result = Init(out ds, false);
+                if (result != SignError.NoError)
+                    return new VerifyResult { Ok = false, Signatures = new List<SignatureData>() };
 
                 // load file embedded
                 int hP7M;
@@ -487,6 +489,8 @@ namespace SignHelper.LanneZa
             try
             {
                 result = Init(out ds, false);
+                if (result != SignError.NoError)
+                    return new VerifyResult { Ok = false, Signatures = new List<SignatureData>() };
 
                 // load file embedded
                 int hP7M;

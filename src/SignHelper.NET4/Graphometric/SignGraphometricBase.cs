@@ -139,9 +139,10 @@ namespace SignHelper.Graphometric
                     string inputFile = conf.FilenameInput;
                     if (useOutput)
                     {
-                        File.Copy(conf.FilenameInput, conf.FilenameOutput);
+                        File.Copy(conf.FilenameInput, conf.FilenameOutput, true);
                         inputFile = conf.FilenameOutput;
                     }
+                    res = false;
                     try
                     {
                         res = _fcxcore.Execute(inputFile, fcx.fcx_action.fcx_action_sign,

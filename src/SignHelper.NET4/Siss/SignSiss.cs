@@ -124,7 +124,7 @@ LogManager.GetLogger("SignHelper");
                     log.DebugFormat("<< RichiestaFirmaDocumento Response\n\n{0}", 
                                           this.FormatXml(resp));
                     var SOAPresp = this.ParseResponse<ResponseBodyRichiestaFirmaDocumento>(resp);
-                    log.DebugFormat("Fine chiamata a RichiestaFirmaDocumento\n\n{0}", SOAPresp.Body);
+                    log.DebugFormat("Fine chiamata a RichiestaFirmaDocumento\n\n{0}", SOAPresp?.Body);
                     if (SOAPresp == null)
                     {
                         throw new Exception("No response from WS");
@@ -183,7 +183,7 @@ LogManager.GetLogger("SignHelper");
                     log.DebugFormat("<< OttieniDocumentoFirmato Response\n\n{0}", 
                                   this.FormatXml(resp));
                     var ResultResponse = this.ParseResponse<ResponseBodyOttieniDocumentoFirmato>(resp);
-                    log.DebugFormat("Fine chiamata a OttieniDocumentoFirmato\n\n{0}", ResultResponse.Body);
+                    log.DebugFormat("Fine chiamata a OttieniDocumentoFirmato\n\n{0}", ResultResponse?.Body);
                     if (ResultResponse == null)
                     {
                         NotifyFaulted(obj, SignError.GenericError, 

@@ -74,11 +74,13 @@ namespace SignHelper.Tests
         public void VerifyWithoutTheCardDatabaseFails()
         {
             var p7m = SignCades("Referto");
+            string path = Path.Combine(_folder, "referto.p7m");
+            File.WriteAllBytes(path, ((MemoryStream)p7m).ToArray());
             Environment.SetEnvironmentVariable("CCYPHER_DB", Path.Combine(_folder, "no-card"));
             try
             {
                 Assert.False(new SignLanneZa().Verify(p7m).Ok);
-                Assert.False(new SignLanneZa().Verify(Path.Combine(_folder, "referto.p7m")).Ok);
+                Assert.False(new SignLanneZa().Verify(path).Ok);
             }
             finally
             {

@@ -1,7 +1,3 @@
-#region
-
-
-#endregion
 namespace SignHelper.Graphometric
 {
     /// <summary>

@@ -67,7 +67,7 @@ namespace SignHelper.Graphometric
         /// <summary>
         ///     Restituisce il nome del lettore da utilizzare
         /// </summary>
-        private string getManagedCertificate()
+        private string GetReaderName()
         {
             string retVal = null;
             
@@ -122,16 +122,16 @@ namespace SignHelper.Graphometric
                     var cfg = "BiometricData=1;";
                     if (SignLayout.IsSet)
                     {
-                        cfg += String.Format(string.Format("WidgetPDFSignaturePosition={0}|{1}|{2}|{3}|{4}|;",
+                        cfg += string.Format("WidgetPDFSignaturePosition={0}|{1}|{2}|{3}|{4}|;",
                                                                SignLayout.Page, SignLayout.Left,
                                                                SignLayout.Top, SignLayout.Width,
-                                                               SignLayout.Height));
+                                                               SignLayout.Height);
                     }
                     else
                     {
                         cfg += "BiometricSignaturePdfViewerLayoutOptions=STARTFROMFIRSTPAGE|INITIALZOOMFITPAGE;";
                     }
-                    cfg +="Readername=" + getManagedCertificate() + ";";
+                    cfg +="Readername=" + GetReaderName() + ";";
                     cfg += "BiometricDataSignerCertFile=;";
                     
 

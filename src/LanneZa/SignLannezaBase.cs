@@ -308,19 +308,16 @@ namespace SignHelper.LanneZa
             CCypher.Digest ds = null;
             try
             {
-                var result = SignError.GenericError;
-                result = Init(out ds, true, pin);
+                var result = Init(out ds, true, pin);
                 if (result == SignError.NoError)
                 {
-                    foreach (var o in objs)
+                    foreach (var signObject in objs)
                     {
                         var signResult = SignError.GenericError;
                         try
                         {
-                            if (o == null)
+                            if (signObject == null)
                                 throw new Exception("Invalid sign object");
-
-                            var signObject = o;
 
                             if (signObject.Mode == SignMode.CAdES)
                             {
@@ -423,7 +420,7 @@ namespace SignHelper.LanneZa
                         }
                         catch (Exception ex)
                         {
-                            NotifyFaulted(o, signResult, ex.Message);
+                            NotifyFaulted(signObject, signResult, ex.Message);
                         }
 
                         

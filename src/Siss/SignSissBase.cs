@@ -172,9 +172,7 @@ LogManager.GetLogger("SignHelper");
                     req.Param.Dati.Documento = new OttieniDocumentoFirmatoDatiDocumento();
                     req.Param.Dati.Documento.IdentificativoDocumento = obj.ID;
 
-                    string reqStr = null;
-
-                    reqStr = this.EnvelopeXML<OttieniDocumentoFirmato>(req);
+                    string reqStr = this.EnvelopeXML<OttieniDocumentoFirmato>(req);
 
                     log.DebugFormat(">> OttieniDocumentoFirmato Request - URL: {0}\n\n{1}", 
                                 this.URL, this.FormatXml(reqStr));

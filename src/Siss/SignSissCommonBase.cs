@@ -71,7 +71,7 @@ namespace SignHelper.Siss
                     var resp = client.UploadString(url, xmlRequest);
                     return resp;
                 }
-                catch(Exception e)
+                catch(Exception)
                 {
                     return null;
                 }
